@@ -24,7 +24,9 @@ namespace AddAppCache {
                 return;
             }
             Parse p = new Parse();
-            p.parseFile(args[0]);
+            if (!p.parseFile(args[0])) {
+                return;
+            }
             p.updateFile(args[2]);
             p.saveFile(args[1]);
         }
