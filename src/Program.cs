@@ -64,10 +64,9 @@ namespace AddAppCache {
                     // Any tag text containing "manifest", matched case-sensitively, counts as
                     // already having one.
                     if (s.IndexOf("manifest") == -1) {
-                        // The whole matched opening tag is replaced, so any other attributes on it
-                        // are replaced as well. The count of 1 limits this to the first match on
-                        // the line.
-                        outFile[i] = r.Replace(outFile[i], "<html manifest=\"" + name + "\">", 1);
+                        // The manifest is appended to the tag, keeping its other attributes. The
+                        // count of 1 limits this to the first match on the line.
+                        outFile[i] = r.Replace(outFile[i], m => m.Value.Insert(m.Value.Length - 1, " manifest=\"" + name + "\""), 1);
                     }
                 }
             }

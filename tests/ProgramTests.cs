@@ -31,7 +31,7 @@ namespace AddAppCache.Tests {
         [Fact]
         public void AddsManifestToHtmlTag() {
             string[] result = update("<!DOCTYPE html>", "<html lang=\"en\">", "<p>plain html text</p>", "</html>");
-            Assert.Equal(new[] { "<!DOCTYPE html>", "<html manifest=\"site.appcache\">", "<p>plain html text</p>", "</html>" }, result);
+            Assert.Equal(new[] { "<!DOCTYPE html>", "<html lang=\"en\" manifest=\"site.appcache\">", "<p>plain html text</p>", "</html>" }, result);
         }
 
         [Fact]
